@@ -110,9 +110,9 @@ namespace ZENSANO
             int i = 0;
             foreach (string portname in portnames)
             {
-                // Port names are "COMn". The numeric part is parsed and sorted so that COM10
-                // follows COM9, not COM1.
-                numberPortnames[i++] = System.Convert.ToInt32(portname.Remove(0, 3));
+                // The number at the end of the port name ("COM10" or "/dev/ttyS0") is parsed and
+                // sorted so that COM10 follows COM9, not COM1.
+                numberPortnames[i++] = System.Convert.ToInt32(System.Text.RegularExpressions.Regex.Match(portname, "[0-9]+$").Value);
             }
                    
             if (portnames.Length > 0)
@@ -264,10 +264,10 @@ namespace ZENSANO
                 string tmp = fileTextBox.Text;
                 string extension;
                 string filename;
-                // The directory is cut at the last '\\', the extension is taken after the last
-                // '.', and the name is everything before the first '.'. For example,
-                // "C:\fw\ABC12.hex" becomes "BOOTABC12\r\n".
-                int indOfDot = tmp.LastIndexOf('\\');
+                // The directory is cut at the last directory separator ('\\' on Windows), the
+                // extension is taken after the last '.', and the name is everything before the
+                // first '.'. For example, "C:\fw\ABC12.hex" becomes "BOOTABC12\r\n".
+                int indOfDot = tmp.LastIndexOf(Path.DirectorySeparatorChar);
                 tmp = tmp.Remove(0, indOfDot + 1);
                 indOfDot = tmp.LastIndexOf('.');
                 extension = tmp.Remove(0, indOfDot + 1);
@@ -519,14 +519,18 @@ namespace ZENSANO
                 len[7] = hexData[7];
                 len[8] = hexData[8];
 
-                // Turns ASCII hex digits into values in place: 'a'..'f' minus 87 gives 10..15, and
-                // anything else minus 48 gives '0'..'9' as 0..9. len[0] holds the colon and is
-                // never used afterwards.
+                // Turns ASCII hex digits into values in place: 'a'..'f' minus 87 and 'A'..'F' minus
+                // 55 give 10..15, and anything else minus 48 gives '0'..'9' as 0..9. len[0] holds
+                // the colon and is never used afterwards.
                 for (i = 0; i < 9; i++)
                 {
                     if ((len[i] >= 'a') && (len[i] <= 'f'))
                     {
                         len[i] -= (char)87;
+                    }
+                    else if ((len[i] >= 'A') && (len[i] <= 'F'))
+                    {
+                        len[i] -= (char)55;
                     }
                     else
                     {
