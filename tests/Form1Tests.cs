@@ -98,15 +98,10 @@ namespace ZENSANO.Tests
             // The stand-ins link COM9 and COM10 in another folder, so the program finds no COM9 to open.
             using (StandIn com9 = new StandIn(9, dir))
             using (StandIn com10 = new StandIn(10, dir))
-            using (Form1 form = start(LNG.LNG_ENG))
+            using (Form1 form = connect(9))
             {
                 ComboBox ports = find<ComboBox>(form, "COMComboBox");
                 Assert.True(ports.Items.IndexOf("COM9") < ports.Items.IndexOf("COM10"));
-                ports.SelectedItem = "COM9";
-                File.WriteAllText(hexFile, "");
-                find<TextBox>(form, "fileTextBox").Text = hexFile;
-                find<Button>(form, "connectButton").PerformClick();
-                waitFor(() => find<Button>(form, "connectButton").Enabled);
                 Assert.Contains("] Connection unsuccessful\r\n[", log(form));
                 Assert.EndsWith("] Disconnected\r\n", log(form));
             }
@@ -240,7 +235,7 @@ namespace ZENSANO.Tests
         }
 
         /// <summary>
-        /// The device stand-in as its own process, linked as COM<port> in linkDir.
+        /// The device stand-in as its own process, linked as COMn in linkDir.
         /// </summary>
         sealed class StandIn : IDisposable
         {
@@ -289,7 +284,8 @@ namespace ZENSANO.Tests
             find<ComboBox>(form, "COMComboBox").SelectedItem = "COM" + port;
             find<TextBox>(form, "fileTextBox").Text = hexFile;
             find<Button>(form, "connectButton").PerformClick();
-            waitFor(() => find<Button>(form, "disconnectButton").Enabled);
+            // Connect is enabled again on failure, Disconnect on success.
+            waitFor(() => find<Button>(form, "connectButton").Enabled || find<Button>(form, "disconnectButton").Enabled);
             return form;
         }
 
