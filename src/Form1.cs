@@ -229,6 +229,7 @@ namespace ZENSANO
                 connectedFlag = (byte)ConnectFlag.STATUS_DISCONNECTED_ERROR;
             }
             aTimer.Stop();
+            aTimer.Dispose();
         }
 
         private void connection_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -289,6 +290,13 @@ namespace ZENSANO
                 resultTextBox.Text += "[ " + this.getTime() + " ] " + STRINGS.get(STRINGS.STR.STR_INVALID_FILE) + "\r\n";
                 return;
             }
+
+            // With no port listed, or typed text that matches none, there is no port to open.
+            if (COMComboBox.SelectedItem == null)
+            {
+                resultTextBox.Text += "[ " + this.getTime() + " ] " + STRINGS.get(STRINGS.STR.STR_CONNECTION_UNSUCCESS) + "\r\n";
+                return;
+            }
                
 
             connectButton.Enabled = false;
@@ -328,7 +336,8 @@ namespace ZENSANO
             serialPort.DataBits = 8;
             serialPort.StopBits = StopBits.One;
             serialPort.Handshake = Handshake.None;
-            // -1 is the infinite timeout, so every read below blocks until data arrives.
+            // -1 is the infinite timeout, so the programming reads block until data arrives; the
+            // bootloader version reads set their own.
             serialPort.ReadTimeout = -1;
             serialPort.WriteTimeout = -1;
 
@@ -356,44 +365,55 @@ namespace ZENSANO
 
 
             resultTextBox.Text += "[ " + this.getTime() + " ] " + STRINGS.get(STRINGS.STR.STR_BUTTON_BOOTLOADER_VER) + "\r\n";
-            ack[0] = (byte)serialPort.ReadByte();
-            ack[1] = (byte)serialPort.ReadByte();
-            ack[2] = (byte)serialPort.ReadByte();
-            ack[3] = (byte)serialPort.ReadByte();
-                        
-            // The version command 0x00 is answered with "ACK" plus an echo of that byte.
-            if((ack[0] == 'A') && (ack[1] == 'C') && (ack[2] == 'K') && (ack[3] == (byte)blVersionCommand[0]))
+            // The reads run on the window's thread, so they wait at most a second for each byte;
+            // a device that stops answering gives "No ACK received" instead of a frozen window.
+            serialPort.ReadTimeout = 1000;
+            try
             {
-                resultTextBox.Text += "[ " + this.getTime() + " ] " + STRINGS.get(STRINGS.STR.STR_ACK_ANSWER) + "\r\n";
-                resultTextBox.Text += STRINGS.get(STRINGS.STR.STR_PRODUCT_NAME);
-                // Three '\n'-terminated lines follow: product name, date and version. Each loop
-                // blocks until its '\n' arrives.
-                do
+                ack[0] = (byte)serialPort.ReadByte();
+                ack[1] = (byte)serialPort.ReadByte();
+                ack[2] = (byte)serialPort.ReadByte();
+                ack[3] = (byte)serialPort.ReadByte();
+                        
+                // The version command 0x00 is answered with "ACK" plus an echo of that byte.
+                if((ack[0] == 'A') && (ack[1] == 'C') && (ack[2] == 'K') && (ack[3] == (byte)blVersionCommand[0]))
                 {
-                    c = (char)serialPort.ReadByte();
-                    resultTextBox.Text += c.ToString();
-                } while (c != '\n');
+                    resultTextBox.Text += "[ " + this.getTime() + " ] " + STRINGS.get(STRINGS.STR.STR_ACK_ANSWER) + "\r\n";
+                    resultTextBox.Text += STRINGS.get(STRINGS.STR.STR_PRODUCT_NAME);
+                    // Three '\n'-terminated lines follow: product name, date and version. Each loop
+                    // reads until its '\n' arrives.
+                    do
+                    {
+                        c = (char)serialPort.ReadByte();
+                        resultTextBox.Text += c.ToString();
+                    } while (c != '\n');
 
-                resultTextBox.Text += STRINGS.get(STRINGS.STR.STR_BOOTLOADER_DATE);
-                do
+                    resultTextBox.Text += STRINGS.get(STRINGS.STR.STR_BOOTLOADER_DATE);
+                    do
+                    {
+                        c = (char)serialPort.ReadByte();
+                        resultTextBox.Text += c.ToString();
+                    } while (c != '\n');
+
+                    resultTextBox.Text += STRINGS.get(STRINGS.STR.STR_BOOTLOADER_VERSION);
+                    do
+                    {
+                        c = (char)serialPort.ReadByte();
+                        resultTextBox.Text += c.ToString();
+                    } while (c != '\n'); 
+
+
+                }
+                else
                 {
-                    c = (char)serialPort.ReadByte();
-                    resultTextBox.Text += c.ToString();
-                } while (c != '\n');
-
-                resultTextBox.Text += STRINGS.get(STRINGS.STR.STR_BOOTLOADER_VERSION);
-                do
-                {
-                    c = (char)serialPort.ReadByte();
-                    resultTextBox.Text += c.ToString();
-                } while (c != '\n'); 
-
-
+                    resultTextBox.Text += "[ " + this.getTime() + " ] " + STRINGS.get(STRINGS.STR.STR_NACK_ANSWER) + "\r\n";
+                }
             }
-            else
+            catch (TimeoutException)
             {
                 resultTextBox.Text += "[ " + this.getTime() + " ] " + STRINGS.get(STRINGS.STR.STR_NACK_ANSWER) + "\r\n";
             }
+            serialPort.ReadTimeout = -1;
               
         }
 
@@ -463,6 +483,7 @@ namespace ZENSANO
             char[] len = new char[9];
             char[] ack = new char[4];
             int i,length,hexLength,address,checksum;
+            int tryCount = 0;
 
             serialPort.DiscardOutBuffer();
             serialPort.DiscardInBuffer();
@@ -490,8 +511,11 @@ namespace ZENSANO
 
             try
             {
-                hexData = File.ReadAllText(fileTextBox.Text);
+                // Every line, the last one too, is given the CR LF line end that the record length
+                // below counts on, whether the file ends its lines in CR LF or LF alone.
+                hexData = string.Join("\r\n", File.ReadAllLines(fileTextBox.Text)) + "\r\n";
                 hexLengthTotal = hexData.Length;
+                hexLengthLeft = hexData.Length;
             }
             catch(Exception)
             {
@@ -551,8 +575,7 @@ namespace ZENSANO
 
                 // Each record is sent as 2·n + 13 characters: the colon, 2 length digits, 4
                 // address digits, 2 more digits, 2n data digits, 2 final digits and a
-                // two-character line end. For example, n = 16 gives 45. This assumes every line in
-                // the file ends in CR LF.
+                // two-character line end. For example, n = 16 gives 45.
                 length = (((hexLength * 2) + 1) + 2 + 4 + 2 + 2 + 2);
 
                 for (i = 9; i < length; i++)
@@ -584,16 +607,23 @@ namespace ZENSANO
                 }
 
                 // A line counts as accepted only on "ACK" followed by a zero byte. Only then is it
-                // removed from hexData. Otherwise the same line is sent again on the next pass.
+                // removed from hexData. Otherwise the same line is sent again on the next pass, up
+                // to 10 times, after which the worker returns and completion reports failure.
                 if((ack[0] == 'A') && (ack[1] == 'C') && (ack[2] == 'K') && (ack[3] == '\0'))
                 {
                     hexData = hexData.Remove(0,length);
                     hexLengthLeft = hexData.Length;
+                    tryCount = 0;
                     programThread.ReportProgress(0);
                 }
                 else
                 {
                     programThread.ReportProgress(1);
+                    tryCount++;
+                    if (tryCount >= 10)
+                    {
+                        return;
+                    }
                 }
             } 
         }

@@ -176,6 +176,13 @@ namespace ZENSANO.Tests
             {
                 find<Button>(form, "bootloaderButton").PerformClick();
                 Assert.EndsWith("] ACK received\r\nProduct name: Test board\r\nBootloader date: 2026-12-01\r\nBootloader version: 2.5\r\n", log(form));
+
+                // A device that stops answering is given up on after the read timeout, well before
+                // it answers again.
+                Process.Start("kill", "-STOP " + standIn.process.Id).WaitForExit();
+                System.Threading.Tasks.Task.Delay(5000).ContinueWith(task => Process.Start("kill", "-CONT " + standIn.process.Id));
+                find<Button>(form, "bootloaderButton").PerformClick();
+                Assert.EndsWith("] No ACK received\r\n", log(form));
             }
         }
 
@@ -193,8 +200,8 @@ namespace ZENSANO.Tests
                 Assert.Equal("100%", find<Label>(form, "procentLabel").Text);
                 Assert.Equal(Enumerable.Range(0, 28).Select(i => (byte)i), File.ReadAllBytes(standIn.output));
 
-                // A last line without its CR LF is cut short, so the bar stays below 100.
-                File.WriteAllText(hexFile, ":00000001FF");
+                // A line that the device keeps refusing (its checksum is wrong) fails the run.
+                File.WriteAllText(hexFile, ":10000000000102030405060708090A0B0C0D0E0F77\r\n:00000001FF\r\n");
                 find<Button>(form, "programButton").PerformClick();
                 waitFor(() => find<Button>(form, "programButton").Enabled);
                 Assert.EndsWith("] Programming failed\r\n", log(form));
