@@ -482,7 +482,7 @@ namespace ZENSANO
             char[] lineBuffer = new char[523];
             char[] len = new char[9];
             char[] ack = new char[4];
-            int i,length,hexLength,address,checksum;
+            int i,length,hexLength,address,recordType;
             int tryCount = 0;
 
             serialPort.DiscardOutBuffer();
@@ -570,11 +570,11 @@ namespace ZENSANO
                 address |= len[4] << 8;
                 address |= len[5] << 4;
                 address |= len[6];
-                checksum = len[7] << 4;
-                checksum |= len[8];
+                recordType = len[7] << 4;
+                recordType |= len[8];
 
                 // Each record is sent as 2·n + 13 characters: the colon, 2 length digits, 4
-                // address digits, 2 more digits, 2n data digits, 2 final digits and a
+                // address digits, 2 record type digits, 2n data digits, 2 checksum digits and a
                 // two-character line end. For example, n = 16 gives 45.
                 length = (((hexLength * 2) + 1) + 2 + 4 + 2 + 2 + 2);
 
