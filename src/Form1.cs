@@ -235,7 +235,7 @@ namespace ZENSANO
         private void connection_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             // Elapsed seconds as a share of the wait. For example, 5 of 20 gives 25.
-            progressBar.Value = (int)(((float)timePassed / (float)waitForConnection) * 100);
+            progressBar.Value = (int)(((float)timePassed / waitForConnection) * 100);
         }
 
         private void connection_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -376,7 +376,7 @@ namespace ZENSANO
                 ack[3] = (byte)serialPort.ReadByte();
                         
                 // The version command 0x00 is answered with "ACK" plus an echo of that byte.
-                if((ack[0] == 'A') && (ack[1] == 'C') && (ack[2] == 'K') && (ack[3] == (byte)blVersionCommand[0]))
+                if((ack[0] == 'A') && (ack[1] == 'C') && (ack[2] == 'K') && (ack[3] == blVersionCommand[0]))
                 {
                     resultTextBox.Text += "[ " + this.getTime() + " ] " + STRINGS.get(STRINGS.STR.STR_ACK_ANSWER) + "\r\n";
                     resultTextBox.Text += STRINGS.get(STRINGS.STR.STR_PRODUCT_NAME);
@@ -422,10 +422,9 @@ namespace ZENSANO
             hexOpenFileDialog.Filter = STRINGS.get(STRINGS.STR.STR_HEX_FILE) + " (.hex)|*.hex";
             hexOpenFileDialog.FilterIndex = 0;
             hexOpenFileDialog.Multiselect = false;
-            DialogResult res = hexOpenFileDialog.ShowDialog();
-            if (res == DialogResult.OK)
+            if (hexOpenFileDialog.ShowDialog() == DialogResult.OK)
             {
-                fileTextBox.Text = hexOpenFileDialog.FileName.ToString();
+                fileTextBox.Text = hexOpenFileDialog.FileName;
             }
         }
 
@@ -632,7 +631,7 @@ namespace ZENSANO
         {
             // Progress is the share of file characters already acknowledged. For example, 1000
             // total with 250 left gives 75.
-            progressBar.Value = (int)(((float)(hexLengthTotal - hexLengthLeft)/ (float)hexLengthTotal) * 100);
+            progressBar.Value = (int)(((float)(hexLengthTotal - hexLengthLeft)/ hexLengthTotal) * 100);
             procentLabel.Text = progressBar.Value.ToString() + "%";
         }
 
